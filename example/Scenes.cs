@@ -8,6 +8,7 @@ public static partial class Scenes
     public static void Register()
     {
         Engine.Scenes["main_menu"] = main_menu;
+        Engine.Scenes["mission_1"] = mission_1;
     }
 
     static GameObject obj(string name, GameObject parent = null, bool active = true)
@@ -47,11 +48,17 @@ public static partial class Scenes
         foreach (var soc in new[] { "Discord", "Icq", "Telegram", "Vk" }) button("Button_Soc_" + soc, menu);
         button("Button_Back", settings, () => { settings.SetActive(false); menu.SetActive(true); }, "Back");
         foreach (var b in new[] { "Privacy_Protection_Settings", "Privacy_Settings", "Show_Privacy_Chinese", "Show_Terms_Chinese" }) button("Button_" + b, settings);
-        var dialog = obj("Panel_Dialog", canvas, false);
-        dialog.AddComponent<CanvasGroup>();
-        text("Text_Message", dialog);
-        button("Button_1", dialog, null, "", "Text_btn1");
-        button("Button_2", dialog, null, "", "Text_btn2");
-        button("Button_Close", dialog, null, "X");
+        dialog(canvas);
+    }
+
+    static GameObject dialog(GameObject canvas, UnityAction close = null)
+    {
+        var panel = obj("Panel_Dialog", canvas, false);
+        panel.AddComponent<CanvasGroup>();
+        text("Text_Message", panel);
+        button("Button_1", panel, null, "", "Text_btn1");
+        button("Button_2", panel, null, "", "Text_btn2");
+        button("Button_Close", panel, close, "X");
+        return panel;
     }
 }

@@ -1,6 +1,7 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Helpers;
 
 // The engine stand-in is one static world, so the tests run one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -10,20 +11,13 @@ public class MainMenuTests
     /// <summary>Loads main_menu with the Advertisment's flags set in the scene, before it wakes.</summary>
     static GameObject load(bool noadv = false, bool chinese = false, bool distribution = false)
     {
-        Engine.Reset();
-        Scenes.Register();
-        var build = Engine.Scenes["main_menu"];
-        Engine.Scenes["main_menu"] = () =>
+        Helpers.load("main_menu", false, () =>
         {
-            build();
             var ad = GameObject.Find("Advertisment").GetComponent<Advertisment>();
             (ad.noadv, ad.Is_Chinese, ad.For_Distribution) = (noadv, chinese, distribution);
-        };
-        Engine.Load("main_menu");
+        });
         return GameObject.Find("Panel_Menu");
     }
-
-    static string text(string name) => GameObject.Find(name).GetComponent<UnityEngine.UI.Text>().text;
 
     [Fact]
     public void M1_quit_dialog_okay_quits_cancel_hides_and_has_no_close_button()

@@ -168,6 +168,7 @@ namespace UnityEngine
     {
         readonly Dictionary<int, Color> colors = new Dictionary<int, Color>();
         public void SetColor(int nameID, Color value) => colors[nameID] = value;
+        internal bool colored => colors.Count > 0;
         public Color GetColor(int nameID) => colors.TryGetValue(nameID, out var c) ? c : new Color(0, 0, 0, 0);
         internal void copy_from(MaterialPropertyBlock other)
         {
@@ -215,6 +216,7 @@ namespace UnityEngine
     {
         public static int Abs(int value) => Math.Abs(value);
         public static float Abs(float f) => Math.Abs(f);
+        public static float Sqrt(float f) => (float)Math.Sqrt(f);
     }
 
     public static class Application

@@ -99,7 +99,7 @@ namespace UnityEngine
                     if (c is UI.Text t && !string.IsNullOrEmpty(t.text)) sb.AppendLine($"  {go.name}: {t.text}");
                     else if (c is UI.Button b) sb.AppendLine($"  <{go.name}>" + (b.interactable ? "" : " (disabled)"));
                     else if (c is UI.Slider s) sb.AppendLine($"  {go.name} = {s.value:0.##}");
-                    else if (c is Renderer r) sb.AppendLine($"  {go.name} colour {r.block.GetColor(Shader.PropertyToID("_Color"))}");
+                    else if (c is Renderer r && r.block.colored) sb.AppendLine($"  {go.name} colour {r.block.GetColor(Shader.PropertyToID("_Color"))}");
                 }
             return sb.ToString();
         }
