@@ -69,6 +69,9 @@ public static partial class Scenes
         obj("Recover_Slider", obj("Recover", canvas, false)).AddComponent<Slider>();
         text("Text_Minimap", obj("Minimap", canvas, false), "Minimap");
         button("Button_Messages", canvas, c.messages, "Messages");
+        button("Button_Restart", canvas, null, "Restart");
+        button("Button_To_Menu", canvas, null, "Menu");
+        button("Button_Target_Type", canvas, null, "Target type");
         var messages = obj("Panel_Messages", canvas);
         button("Button_Random_Task", messages, c.random_task_selection_window, "Random task");
         button("Button_Activate", messages, c.activate_random_task, "Activate");

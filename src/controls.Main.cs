@@ -105,6 +105,17 @@ public partial class controls
         dialog_panel.SetActive(false);
         dialog_panel_v2.SetActive(false);
         recover_parent.SetActive(false);
+
+        banner.onClick.AddListener(BannerAction);
+        GameObject.Find("Button_Restart").GetComponent<Button>().onClick.AddListener(restart_window);
+        GameObject.Find("Button_To_Menu").GetComponent<Button>().onClick.AddListener(exit_to_menu_question_window);
+        GameObject.Find("Button_Target_Type").GetComponent<Button>().onClick.AddListener(select_target_type_window);
+
+        StartCoroutine(train_power_check_coroutine());
+        if (train_breakdown)
+        {
+            StartCoroutine(Breakdown_Coroutine());
+        }
     }
 
     void Update()

@@ -12,7 +12,7 @@ namespace UnityEngine
         internal bool destroyed;
         private string own_name;
         public virtual string name { get => own_name; set => own_name = value; }
-        public static implicit operator bool(Object o) => o is not null && !o.destroyed;
+        public static implicit operator bool(Object o) => o is not null && !o.destroyed && (o is not Component c || c.gameObject);
         public static void DontDestroyOnLoad(Object target) => ((target as Component)?.gameObject ?? (GameObject)target).kept = true;
     }
 
