@@ -89,7 +89,7 @@ public static partial class Scenes
         (ft.cur, ft.Real_wagon_count) = (cur, wagon_types.Length);
         ft.wagon_tc = wagon_types.Select((type, i) => wagon(name + "_Wagon_" + (i + 1), ft.gameObject, type)).ToArray();
         foreach (var w in ft.wagon_tc) w.ft = w.ftcur = ft;
-        for (int p = cur; p < cur + 2; p++) pa.occupied[p] = cur;
+        for (int p = cur; p < cur + 2; p++) pa.occupied[p] = cur; // stands on two points; its first one serves as its id
         return ft.gameObject;
     }
 

@@ -235,8 +235,6 @@ namespace UnityEngine
         static readonly Dictionary<string, object> prefs = new Dictionary<string, object>();
         public static int GetInt(string key, int defaultValue = 0) => prefs.TryGetValue(key, out var v) ? (int)v : defaultValue;
         public static void SetInt(string key, int value) => prefs[key] = value;
-        public static string GetString(string key, string defaultValue = "") => prefs.TryGetValue(key, out var v) ? (string)v : defaultValue;
-        public static void SetString(string key, string value) => prefs[key] = value;
         public static void Save() { }
         public static void DeleteAll() => prefs.Clear();
     }
