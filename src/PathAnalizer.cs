@@ -54,9 +54,10 @@ public class PathAnalizer : MonoBehaviour
                 continue;
             }
             if (run < 0) run = p;
-            if (stretch_length(run, p) > best)
+            float length_here = stretch_length(run, p);
+            if (length_here > best)
             {
-                best = stretch_length(run, p);
+                best = length_here;
                 start = run;
                 end = p;
             }
