@@ -8,8 +8,8 @@ public static partial class Scenes
     /// <summary>
     /// A small level. Stations 1 to 6 have four paths of five points each: 0 passenger (type 1),
     /// 1 passenger the other way (type 2), 2 and 3 freight (type 3). Station 2's passenger path is
-    /// only 40 long, station 5 has no wire, station 6 (the last, which the generators never draw)
-    /// is the depot where two free trains stand; the third stands on station 4's freight path.
+    /// only 40 long, station 5 has no wire, station 6 is the depot where two free trains stand; the
+    /// third stands on station 4's freight path.
     /// </summary>
     static void mission_1()
     {

@@ -24,6 +24,7 @@ public partial class controls : MonoBehaviour, IDataPersistence
         }
 
         generate_random_passenger_task_running = true;
+        Targets old_target = targets[currentTarget]; // цель, чей путь может быть зарезервирован
 
         // Each yield spreads the random search over several frames, so a long string of rejections
         // doesn't stall one frame.
@@ -60,9 +61,9 @@ public partial class controls : MonoBehaviour, IDataPersistence
                     yield break;
                 }
 
-                // Random.Range with int arguments excludes the max, so the last station index is
-                // never drawn here.
-                int stationnum = UnityEngine.Random.Range(0, pathanalizer.stations.Length - 1);
+                // Random.Range with int arguments excludes the max, so any station index can be
+                // drawn.
+                int stationnum = UnityEngine.Random.Range(0, pathanalizer.stations.Length);
                 // Same exclusive upper bound: with N points in a station row, path indices run 0
                 // to N/2-2, so the last path is never picked.
                 int pathnum = UnityEngine.Random.Range(0, pathanalizer.stations[stationnum].Length / 2 - 1);
@@ -141,11 +142,11 @@ public partial class controls : MonoBehaviour, IDataPersistence
         // stop keeps the current target and its reservation.
         if (number_of_tasks == 2)
         {
-            // The old target's path reservation has to be released while currentTarget still
-            // points at it, before the index changes below.
+            // The old target's path reservation is released through the target saved before the
+            // new ones were written.
             if (target_path_reserved)
             {
-                pathanalizer.dereserve_station_path(targets[currentTarget].station, targets[currentTarget].path, last_train_id);
+                pathanalizer.dereserve_station_path(old_target.station, old_target.path, last_train_id);
                 target_path_reserved = false;
             }
 
@@ -262,6 +263,7 @@ public partial class controls : MonoBehaviour, IDataPersistence
                     porog = 1;
                     if (count > 100)
                     {
+                        freetrain_temp = null;
                         ScreenMessages.SM.AddScreenMessage(LocalDictionary.dictionary["task_is_not_generated"], 1, 5.0f, true);
                         generate_random_sorting_task_running = false;
                         yield break;
@@ -299,6 +301,7 @@ public partial class controls : MonoBehaviour, IDataPersistence
 
         yield return null;
 
+        Targets old_target = targets[currentTarget]; // цель, чей путь может быть зарезервирован
         if (check_if_wagons_from_the_same_freetrain)
             targets[1] = new Targets(2, -1, -1, 0, 100.0f, freetrain_temp.gameObject, freetrain_temp.gameObject.name);
         else
@@ -327,7 +330,7 @@ public partial class controls : MonoBehaviour, IDataPersistence
 
         if (target_path_reserved)
         {
-            pathanalizer.dereserve_station_path(targets[currentTarget].station, targets[currentTarget].path, last_train_id);
+            pathanalizer.dereserve_station_path(old_target.station, old_target.path, last_train_id);
             target_path_reserved = false;
         }
 
@@ -440,7 +443,7 @@ public partial class controls : MonoBehaviour, IDataPersistence
                         }
                     }
 
-                    stationnum = UnityEngine.Random.Range(0, pathanalizer.stations.Length - 1);
+                    stationnum = UnityEngine.Random.Range(0, pathanalizer.stations.Length);
                     pathnum = UnityEngine.Random.Range(0, pathanalizer.stations[stationnum].Length / 2 - 1);
 
                     //Доп. проверка, что бы был выбран только противоположный путь
@@ -536,6 +539,7 @@ public partial class controls : MonoBehaviour, IDataPersistence
 
         yield return null;
 
+        Targets old_target = targets[currentTarget]; // цель, чей путь может быть зарезервирован
         if (check_if_wagons_from_the_same_freetrain)
             targets[1] = new Targets(2, -1, -1, 0, 100.0f, freetrain_temp.gameObject, freetrain_temp.gameObject.name);
         else
@@ -558,7 +562,7 @@ public partial class controls : MonoBehaviour, IDataPersistence
 
         if (target_path_reserved)
         {
-            pathanalizer.dereserve_station_path(targets[currentTarget].station, targets[currentTarget].path, last_train_id);
+            pathanalizer.dereserve_station_path(old_target.station, old_target.path, last_train_id);
             target_path_reserved = false;
         }
 

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -37,8 +38,8 @@ public class RandomTaskTests
         Engine.Wait(5);
         var (first, second) = (c.targets[1], c.targets[2]);
         Assert.Equal((0, 0, 1), (first.type, second.type, c.currentTarget));
-        Assert.DoesNotContain(first.station, new[] { 1, 2, 6 }); // current, too short, never drawn
-        Assert.DoesNotContain(second.station, new[] { 1, 2, 6, first.station });
+        Assert.DoesNotContain(first.station, new[] { 1, 2 }); // current, too short
+        Assert.DoesNotContain(second.station, new[] { 1, 2, first.station });
         Assert.Contains("A new task is generated.", text("Screen_Messages"));
         Assert.Equal("target 1, type 0", text("PathAnalizer"));
     }
@@ -48,9 +49,11 @@ public class RandomTaskTests
     {
         var c = mission();
         c.train.is_electric = true;
+        Array.Fill(c.pathanalizer.electricity, 0f, 20, 100); // only station 1, where the train stands, keeps its wire
         c.StartCoroutine(c.generate_random_passenger_task(2, 1));
         Engine.Wait(5);
-        Assert.Equal(new[] { 3, 4 }, new[] { c.targets[1].station, c.targets[2].station }.OrderBy(s => s));
+        Assert.Equal("! No task could be generated.", text("Screen_Messages"));
+        Assert.Equal((5, 3), (c.targets[1].station, c.targets[2].station));
     }
 
     [Fact]
