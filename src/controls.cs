@@ -215,11 +215,10 @@ public partial class controls : MonoBehaviour, IDataPersistence
         bool preselected_freetrain = false;
         if (freetrain_temp != null)
         {
-            int typeCnt = calculate_num_of_type_changes();
             preselected_freetrain = true;
             // Zero type changes means every wagon is already the same type, so there is nothing to
             // sort.
-            if (typeCnt == 0)
+            if (calculate_num_of_type_changes() == 0)
             {
                 ScreenMessages.SM.AddScreenMessage(LocalDictionary.dictionary["message_no_need_sort"], 1, 5.0f, true);
                 generate_random_sorting_task_running = false;
@@ -228,7 +227,7 @@ public partial class controls : MonoBehaviour, IDataPersistence
         }
         else
         {
-            int a = -1;
+            int trainnum = -1;
             int count = 0;
             // At first only trains with more than 3 type changes qualify; after 50 tries this
             // drops to more than 1, and after 100 the search stops.
@@ -237,10 +236,10 @@ public partial class controls : MonoBehaviour, IDataPersistence
             while (freetrain_not_selected)
             {
                 // Exclusive int upper bound: the last entry of trains is never drawn.
-                a = UnityEngine.Random.Range(0, trains.Length - 1);
+                trainnum = UnityEngine.Random.Range(0, trains.Length - 1);
 
                 //проверка на поезд и его состояние включен/выключен
-                GameObject this_train = trains[a];
+                GameObject this_train = trains[trainnum];
                 if (this_train.name.Contains("FreeTrain"))
                 {
                     freetrain_temp = this_train.GetComponent<FreeTrain>();
@@ -389,7 +388,7 @@ public partial class controls : MonoBehaviour, IDataPersistence
         }
         int stationnum = -1;
         int pathnum = -1;
-        int a = -1;
+        int trainnum = -1;
         int start = 0;
         int end = 100;
         bool task_not_generated = true;
@@ -397,15 +396,14 @@ public partial class controls : MonoBehaviour, IDataPersistence
         // for it.
         while (task_not_generated) //проверяем, что путь свободен
         {
-            a = UnityEngine.Random.Range(0, trains.Length - 1);
+            trainnum = UnityEngine.Random.Range(0, trains.Length - 1);
 
             //проверка на поезд и его состояние включен/выключен
-            if (trains[a].name.Contains("FreeTrain") || preselected_freetrain)
+            if (trains[trainnum].name.Contains("FreeTrain") || preselected_freetrain)
             {
                 if (!preselected_freetrain)
                 {
-                    GameObject this_train = trains[a];
-                    freetrain_temp = this_train.GetComponent<FreeTrain>();
+                    freetrain_temp = trains[trainnum].GetComponent<FreeTrain>();
                     if (!freetrain_temp.isActiveAndEnabled)
                     {
                         yield return null;
