@@ -20,7 +20,7 @@ public class MainMenuTests
     }
 
     [Fact]
-    public void M1_quit_dialog_okay_quits_cancel_hides_and_has_no_close_button()
+    public void quit_dialog_okay_quits_cancel_hides_and_has_no_close_button()
     {
         load();
         Engine.Frame();
@@ -36,7 +36,7 @@ public class MainMenuTests
     }
 
     [Fact]
-    public void M2_strings_are_reapplied_when_the_panel_is_shown_again_not_the_first_time()
+    public void strings_are_reapplied_when_the_panel_is_shown_again_not_the_first_time()
     {
         var menu = load();
         LocalDictionary.dictionary["quit"] = "stale";
@@ -55,7 +55,7 @@ public class MainMenuTests
     [InlineData(false, true, false, "Ad Soc_Discord Soc_Icq Soc_Telegram Soc_Vk Privacy_Protection_Settings Privacy_Settings")]
     [InlineData(false, false, true, "Soc_Discord Soc_Icq Soc_Telegram Soc_Vk Privacy_Settings Show_Privacy_Chinese Show_Terms_Chinese")]
     [InlineData(true, false, true, "Ad Soc_Discord Soc_Icq Soc_Telegram Soc_Vk Privacy_Protection_Settings Privacy_Settings Show_Privacy_Chinese Show_Terms_Chinese")]
-    public void M3_flags_hide_the_ad_privacy_and_social_buttons(bool noadv, bool chinese, bool distribution, string hidden)
+    public void flags_hide_the_ad_privacy_and_social_buttons(bool noadv, bool chinese, bool distribution, string hidden)
     {
         var menu = load(noadv, chinese, distribution);
         var settings = GameObject.Find("Canvas").transform.Find("Panel_Settings_Menu");

@@ -13,7 +13,7 @@ public class MissionWindowTests
     [InlineData("mission_1", 0, 1, 0)]
     [InlineData("mission_1", 3, 3, 0)]
     [InlineData("mission_4", 0, 4, 1)]
-    public void T7_mission_complete_keeps_the_best_progress_and_shows_an_interstitial_from_mission_4(string level, int saved, int kept, int interstitials)
+    public void mission_complete_keeps_the_best_progress_and_shows_an_interstitial_from_mission_4(string level, int saved, int kept, int interstitials)
     {
         Scenes.Register();
         Engine.Scenes["mission_4"] = Engine.Scenes["mission_1"];
@@ -26,7 +26,7 @@ public class MissionWindowTests
     }
 
     [Fact]
-    public void T7_restart_reloads_and_next_mission_goes_to_the_menu_with_returnobj()
+    public void restart_reloads_and_next_mission_goes_to_the_menu_with_returnobj()
     {
         var c = mission();
         c.SendMessage("mission_complete_window");
@@ -43,7 +43,7 @@ public class MissionWindowTests
     [Theory]
     [InlineData("mission_fail_window", "Mission failed.")]
     [InlineData("mission_fail_by_accidend_window", "Mission failed: an accident.")]
-    public void T8_mission_fail_windows_restart_or_exit_to_menu(string window, string message)
+    public void mission_fail_windows_restart_or_exit_to_menu(string window, string message)
     {
         var c = mission();
         c.SendMessage(window);
@@ -58,7 +58,7 @@ public class MissionWindowTests
     }
 
     [Fact]
-    public void T9_restart_exit_switch_train_error_and_close()
+    public void restart_exit_switch_train_error_and_close()
     {
         var c = mission();
         Engine.Click("Button_Restart");
@@ -84,7 +84,7 @@ public class MissionWindowTests
     }
 
     [Fact]
-    public void T10_bot_wagon_click_asks_to_stop_or_go_back()
+    public void bot_wagon_click_asks_to_stop_or_go_back()
     {
         mission();
         var bot = GameObject.Find("Bot").GetComponent<DummyTrain>();
@@ -103,7 +103,7 @@ public class MissionWindowTests
     }
 
     [Fact]
-    public void T11_target_type_window_starts_the_free_passenger_hunt()
+    public void target_type_window_starts_the_free_passenger_hunt()
     {
         var c = mission();
         Engine.Click("Button_Target_Type");
@@ -119,7 +119,7 @@ public class MissionWindowTests
     }
 
     [Fact]
-    public void T12_banner_status_enable_and_click_opens_the_store_page()
+    public void banner_status_enable_and_click_opens_the_store_page()
     {
         var c = mission();
         Assert.True(c.BannerStatus());
@@ -131,7 +131,7 @@ public class MissionWindowTests
     }
 
     [Fact]
-    public void T13_recovery_bar_hides_a_second_after_hide_invoke()
+    public void recovery_bar_hides_a_second_after_hide_invoke()
     {
         var c = mission();
         c.recover_slider_control(0.4f, true);

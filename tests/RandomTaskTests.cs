@@ -7,7 +7,7 @@ using static Helpers;
 public class RandomTaskTests
 {
     [Fact]
-    public void T1_choice_window_offers_three_tasks_sorting_only_with_a_hill_and_keeps_a_preselected_train()
+    public void choice_window_offers_three_tasks_sorting_only_with_a_hill_and_keeps_a_preselected_train()
     {
         var c = mission();
         Engine.Click("Button_Random_Task");
@@ -30,7 +30,7 @@ public class RandomTaskTests
     }
 
     [Fact]
-    public void T2_passenger_task_gives_two_stops_away_from_the_current_station()
+    public void passenger_task_gives_two_stops_away_from_the_current_station()
     {
         var c = mission();
         Engine.Click("Button_Random_Task");
@@ -45,7 +45,7 @@ public class RandomTaskTests
     }
 
     [Fact]
-    public void T2_electric_train_only_stops_on_electrified_paths()
+    public void electric_train_only_stops_on_electrified_paths()
     {
         var c = mission();
         c.train.is_electric = true;
@@ -57,7 +57,7 @@ public class RandomTaskTests
     }
 
     [Fact]
-    public void T2_refused_when_the_doors_cant_open()
+    public void refused_when_the_doors_cant_open()
     {
         var c = mission();
         c.train.allow_door_open = false;
@@ -68,7 +68,7 @@ public class RandomTaskTests
     }
 
     [Fact]
-    public void T2_gives_up_after_199_draws_and_can_try_again()
+    public void gives_up_after_199_draws_and_can_try_again()
     {
         var c = mission();
         c.train.length = 1000;
@@ -84,7 +84,7 @@ public class RandomTaskTests
     }
 
     [Fact]
-    public void T2_single_task_regenerates_only_the_next_stop()
+    public void single_task_regenerates_only_the_next_stop()
     {
         var c = mission();
         var first = c.targets[1];
@@ -96,7 +96,7 @@ public class RandomTaskTests
     }
 
     [Fact]
-    public void T3_freight_task_takes_a_free_train_to_a_free_freight_path()
+    public void freight_task_takes_a_free_train_to_a_free_freight_path()
     {
         var c = mission();
         Engine.Click("Button_Random_Task");
@@ -111,7 +111,7 @@ public class RandomTaskTests
     }
 
     [Fact]
-    public void T3_freight_path_must_be_free_and_long_enough()
+    public void freight_path_must_be_free_and_long_enough()
     {
         var c = mission();
         // Only station 4's freight path keeps a free stretch, points 72 to 74 (100 long).
@@ -130,7 +130,7 @@ public class RandomTaskTests
     }
 
     [Fact]
-    public void T4_sorting_task_takes_the_mixed_train_and_a_one_type_train_needs_none()
+    public void sorting_task_takes_the_mixed_train_and_a_one_type_train_needs_none()
     {
         var c = mission();
         Engine.Click("Button_Random_Task");
@@ -148,7 +148,7 @@ public class RandomTaskTests
     }
 
     [Fact]
-    public void T5_activation_moves_on_refuses_a_short_station_and_keeps_freight_underway()
+    public void activation_moves_on_refuses_a_short_station_and_keeps_freight_underway()
     {
         var c = mission();
         c.targets[1].completeTime = 10; // the first stop is done
@@ -170,7 +170,7 @@ public class RandomTaskTests
     }
 
     [Fact]
-    public void T6_snow_task_takes_the_second_last_slot()
+    public void snow_task_takes_the_second_last_slot()
     {
         var c = mission();
         Engine.Click("Button_Snow");
@@ -178,7 +178,7 @@ public class RandomTaskTests
     }
 
     [Fact]
-    public void I1_no_electricity_icon_blinks_with_the_half_second_phase()
+    public void no_electricity_icon_blinks_with_the_half_second_phase()
     {
         load("mission_1");
         var id = Shader.PropertyToID("_Color");

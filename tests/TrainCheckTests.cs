@@ -31,7 +31,7 @@ public class TrainCheckTests
     [InlineData(true, 0.95f, 50f, false)] // not worn
     [InlineData(true, -8f, 5f, false)] // not faster than 5
     [InlineData(false, -8f, 50f, false)] // a level without breakdowns
-    public void T14_breakdown_only_for_a_worn_fast_train(bool level_breakdowns, float resource, float speed, bool broken)
+    public void breakdown_only_for_a_worn_fast_train(bool level_breakdowns, float resource, float speed, bool broken)
     {
         var c = mission(level_breakdowns);
         (c.train.resource, c.train.speed) = (resource, speed);
@@ -41,7 +41,7 @@ public class TrainCheckTests
     }
 
     [Fact]
-    public void T14_breakdown_help_is_shown_once()
+    public void breakdown_help_is_shown_once()
     {
         var c = mission(true);
         (c.train.resource, c.train.speed) = (-8f, 10f);
@@ -50,7 +50,7 @@ public class TrainCheckTests
     }
 
     [Fact]
-    public void T15_no_power_warning_every_30_s_only_under_throttle_with_no_push()
+    public void no_power_warning_every_30_s_only_under_throttle_with_no_push()
     {
         var c = mission(false);
         (c.train.is_electric, c.train.power_mult, c.train.engine_force_cur) = (true, 0.3f, 1f);
@@ -62,7 +62,7 @@ public class TrainCheckTests
     }
 
     [Fact]
-    public void T15_fuel_warnings_every_20_and_120_s_and_again_at_once_after_refuelling()
+    public void fuel_warnings_every_20_and_120_s_and_again_at_once_after_refuelling()
     {
         var c = mission(false);
         var fuel = GameObject.Find("Fuel_Slider").GetComponent<Slider>();
